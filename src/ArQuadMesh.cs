@@ -74,6 +74,7 @@ public class ArQuadMesh : MonoBehaviour
         if (null != _mMesh)
         {
             _mMesh.Clear();
+            Destroy(_mMesh);
         }
         _mMesh = null;
     }

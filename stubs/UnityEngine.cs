@@ -1,5 +1,5 @@
-// A plain stand-in for the Unity engine, which these machines lack: only the members that the
-// scripts, the example and the tests call, computing real results from their inputs.
+// A plain stand-in for the Unity engine: only the members that the scripts, the example and the
+// tests call, computing real results.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,7 +55,7 @@ public struct Quaternion
     }
 }
 
-// A rotation, then a translation: the stand-in's transforms have no scale.
+// A rotation, then a translation, with no scale.
 public struct Matrix4x4
 {
     private Quaternion rotation;
@@ -146,6 +146,8 @@ public class MonoBehaviour : Behaviour
     private bool awoken;
     internal bool started;
 
+    public static void Destroy(Mesh mesh) => mesh.destroyed = true;
+
     // Scaled seconds; fires while the object is inactive too.
     public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.time + time));
 
@@ -185,6 +187,7 @@ public class Mesh
     public Vector3[] vertices = new Vector3[0];
     public Vector2[] uv = new Vector2[0];
     public int[] triangles = new int[0];
+    internal bool destroyed;
 
     public void Clear() => (vertices, uv, triangles) = (new Vector3[0], new Vector2[0], new int[0]);
 }
@@ -201,7 +204,7 @@ public class ParticleSystem : Component
     public void Simulate(float t, bool withChildren, bool restart) => time = (restart ? 0 : time) + t;
 }
 
-// The stand-in's player loop, for the example and the tests.
+// The player loop, for the example and the tests.
 public static class Engine
 {
     internal static readonly List<GameObject> objects = new();

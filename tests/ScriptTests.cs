@@ -35,7 +35,7 @@ public class ArQuadMeshTests : SceneTest
     }
 
     [Fact]
-    public void SetsNoMeshWithoutCameraAndOnDestroyClearsIt()
+    public void SetsNoMeshWithoutCameraAndOnDestroyDestroysIt()
     {
         ArQuadMesh quad = filter.gameObject.AddComponent<ArQuadMesh>();
         Engine.Frame(0.1f);
@@ -43,7 +43,7 @@ public class ArQuadMeshTests : SceneTest
         quad._mArCamera = camera;
         Engine.Frame(0.1f);
         quad.OnDestroy();
-        Assert.Empty(filter.mesh.vertices);
+        Assert.True(filter.mesh.destroyed);
     }
 }
 
